@@ -4,7 +4,7 @@ using Newtonsoft.Json;
 using System.Windows;
 using System.Management;
 using Welterel;
-using Lib;
+using Welterel.Lib;
 using System.Windows.Media;
 
 namespace lib
@@ -31,15 +31,15 @@ namespace lib
           {
               { "name", user },
               { "disk_id", disk_id },
-              { "os", Lib.Tool.get_OSVersion() },
-              { "uid", data.User.userid },
+              { "os", Tool.get_OSVersion() },
+              { "uid", Data.User.userid },
           });
             info = Tool.DesEncrypt(info, Tool.GetKeyMd5Hash(Function.keys));
 
             Console.WriteLine("加密的内容：" + info);
             var p = new Dictionary<string, string>();
             p.Add("info", info);
-            if (Tool.Post(data.server.host + "index/getPort", p) == "ok")
+            if (Tool.Post(Data.server.host + "index/getPort", p) == "ok")
             {
                 MainWindow.form_main.Status_Text("连接服务成功", Colors.Green);
             }

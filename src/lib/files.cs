@@ -28,7 +28,7 @@ namespace lib
         {
             data.files_array files = new data.files_array();
             int tmp_len = 0;
-            foreach (var f in data.User.sharefile)
+            foreach (var f in Data.User.sharefile)
             {
                 if (File.Exists(f))
                 {
@@ -46,7 +46,7 @@ namespace lib
                         fit.filename = info.Name;
                         fit.update_time = info.LastWriteTime.ToString();
                         fit.size = info.Length.ToString();
-                        fit.pc_id = data.server.pc_id;
+                        fit.pc_id = Data.server.pc_id;
                         files.list.Add(fit);
                         tmp_len++;
                     }

@@ -226,7 +226,7 @@ namespace Welterel.Pages
                         string r = Lib.Tool.DesDecrypt(HttpResult, Lib.Tool.GetKeyMd5Hash(Lib.Function.keys));
                         Console.WriteLine("解密信息：" + r);
                         JObject infog = (JObject)JsonConvert.DeserializeObject(Lib.Tool.Base64Decode(r));
-                        if (((object)infog["code"]).Equals("0"))
+                        if (infog["code"].ToString().Equals("0"))
                         {
                             MainWindow.form_main.Status_Text(infog["msg"].ToString(), Colors.Red);
                             MainWindow.form_main.Dispatcher.Invoke(new Action(() => {
@@ -282,7 +282,7 @@ namespace Welterel.Pages
             {
                 Array array = (Array)(e.Data.GetData(DataFormats.FileDrop));
                 string TempPath = array.GetValue(0).ToString(); //取得拖进来的文件名
-                if (User.sharefile.Contains(TempPath))
+                if (User.cloudsharefile.Contains(TempPath))
                 {
                     MainWindow.form_main.ShowBox("这个资源已经分享过了", DefaultButton.Yes, MessageBoxIcon.Info);
                 }
@@ -290,8 +290,10 @@ namespace Welterel.Pages
                 {
                     if (File.Exists(TempPath))
                     {
-                        User.sharefile.Add(TempPath);
-                        Thread th1 = new Thread(new ThreadStart(Function.PushFile));
+                        User.uploadfile.Clear();
+                        User.cloudsharefile.Add(TempPath);
+                        User.uploadfile.Add(TempPath);
+                        Thread th1 = new Thread(new ThreadStart(Function.PushFileToCloud));
                         th1.Start();
                     }
                 }
@@ -412,7 +414,7 @@ namespace Welterel.Pages
                         string r = Lib.Tool.DesDecrypt(HttpResult, Lib.Tool.GetKeyMd5Hash(Lib.Function.keys));
                         Console.WriteLine("解密信息：" + r);
                         JObject infog = (JObject)JsonConvert.DeserializeObject(Lib.Tool.Base64Decode(r));
-                        if (((object)infog["code"]).Equals("0"))
+                        if (infog["code"].ToString().Equals("0"))
                         {
                             MainWindow.form_main.Status_Text(infog["msg"].ToString(), Colors.Red);
                             MainWindow.form_main.Dispatcher.Invoke(new Action(() => {
