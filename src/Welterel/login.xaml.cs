@@ -3,7 +3,6 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using lib;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Welterel.Lib;
 using Welterel.Pages;
@@ -32,7 +31,7 @@ namespace Welterel
                 MainWindow.form_main.ShowBox("网络异常!", iconImage: Panuon.UI.Silver.MessageBoxIcon.Error);
                 return;
             }
-            var info = JsonConvert.DeserializeObject(Tool.Base64Decode(Tool.DesDecrypt(result, Tool.GetKeyMd5Hash(Function.keys)))) as JObject;
+            var info = Function.decode(result) as JObject;
             if (info == null || info["code"].ToString().Equals("0"))
             {
                 MainWindow.form_main.ShowBox(info == null ? "登录失败!" : info["msg"].ToString(), iconImage: Panuon.UI.Silver.MessageBoxIcon.Error);
@@ -51,7 +50,7 @@ namespace Welterel
                 new Thread(Function.PushFile).Start();
             }
             //登录前打开的云储存页面需重新创建以加载云端列表
-            if (window.Remove("save"))
+            if (Data.window.Remove("save"))
             {
                 save.custdata.Clear();
             }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Welterel.Lib;
 using static Welterel.Data;
 
@@ -26,7 +24,7 @@ namespace Welterel
             string result = Tool.Post(server.host + "index/gethost", values);
             if (result != "")
             {
-                hosts.ItemsSource = JsonConvert.DeserializeObject<List<host>>(Tool.Base64Decode(Tool.DesDecrypt(result, Tool.GetKeyMd5Hash(Function.keys))));
+                hosts.ItemsSource = Function.decode(result)?.ToObject<List<host>>();
                 hosts.SelectedValue = server.route;
             }
         }

@@ -1,6 +1,6 @@
-// Stand-in for the Qiniu, Aliyun OSS and Tencent COS SDKs, which are not served here.
-// Each entry class keeps only the members Welterel.Lib.Cloud calls; objects are files under
-// WELTEREL_CLOUD_DIR (else the temp folder) / platform / bucket / key, and empty credentials are refused.
+// 替身：七牛云、阿里云 OSS、腾讯云 COS 的 SDK（包源中没有）。
+// 每个入口类只有 Welterel.Lib.Cloud 调用的成员；对象保存为 WELTEREL_CLOUD_DIR（未设置时为临时目录）/平台/Bucket/Key 下的文件，
+// 空的 AccessKey/SecretKey 被拒绝。
 using System;
 using System.IO;
 
@@ -14,7 +14,7 @@ namespace CloudSdk
         {
             if (string.IsNullOrEmpty(accessKey) || string.IsNullOrEmpty(secretKey))
             {
-                throw new UnauthorizedAccessException(platform + ": AccessKey or SecretKey is empty");
+                throw new UnauthorizedAccessException(platform + "：AccessKey 或 SecretKey 为空");
             }
             this.platform = platform;
         }
@@ -23,7 +23,7 @@ namespace CloudSdk
         {
             if (string.IsNullOrEmpty(bucket) || string.IsNullOrEmpty(key))
             {
-                throw new ArgumentException(platform + ": bucket and key are required");
+                throw new ArgumentException(platform + "：Bucket 和 Key 不能为空");
             }
             string root = Environment.GetEnvironmentVariable("WELTEREL_CLOUD_DIR") ?? Path.GetTempPath();
             return Path.Combine(root, platform, bucket, key);

@@ -27,7 +27,7 @@ namespace Welterel.Lib
         /// <summary>
         /// 解密服务端返回的内容
         /// </summary>
-        private static JToken decode(string result)
+        public static JToken decode(string result)
         {
             return JsonConvert.DeserializeObject(Tool.Base64Decode(Tool.DesDecrypt(result, Tool.GetKeyMd5Hash(keys)))) as JToken;
         }
