@@ -41,7 +41,7 @@ namespace Welterel.Lib
             values.Add("token", server.token);
             values.Add("files", lib.Files.create_file_json());
             string result = Tool.Post(server.host + "index/addshare", values);
-            JArray list = result == "" ? null : decode(result) as JArray;
+            JArray list = decode(result) as JArray;
             if (list == null)
             {
                 MainWindow.form_main.Status_Text("网络异常", Colors.Red);
@@ -108,7 +108,7 @@ namespace Welterel.Lib
                 values.Add("from", info.types);
                 values.Add("size", info.size);
                 string result = Tool.Post(server.host + "index/addCloud", values);
-                JToken json = result == "" ? null : decode(result);
+                JToken json = decode(result);
                 if (json == null)
                 {
                     MainWindow.form_main.Status_Text("网络异常", Colors.Red);
