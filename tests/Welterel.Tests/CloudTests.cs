@@ -15,7 +15,7 @@ namespace Welterel.Tests
             string path = Path.GetTempFileName();
             File.WriteAllText(path, "云储存");
             Data.server.CLOUD_BUCKET = "bucket";
-            var platforms = new (string dir, Func<string, string, bool> up, Func<string, bool> del)[]
+            var platforms = new (string dir, Func<string, string, bool> up, Action<string> del)[]
             {
                 ("qiniu", Cloud.upQiniu, Cloud.delQiniu),
                 ("aliyun", Cloud.upAliyun, Cloud.delAliyun),
@@ -31,7 +31,11 @@ namespace Welterel.Tests
                 Data.server.CLOUD_SK = "sk";
                 Assert.True(p.up(path, "a.txt"));
                 Assert.Equal("云储存", File.ReadAllText(stored));
-                Assert.True(p.del("a.txt"));
+                Data.server.CLOUD_SK = "";
+                Assert.ThrowsAny<Exception>(() => p.del("a.txt"));
+                Assert.True(File.Exists(stored));
+                Data.server.CLOUD_SK = "sk";
+                p.del("a.txt");
                 Assert.False(File.Exists(stored));
             }
         }

@@ -7,7 +7,7 @@ using static Welterel.Data;
 namespace Welterel.Lib
 {
     /// <summary>
-    /// 云储存平台的上传与删除，使用当前配置的 AK/SK/Bucket
+    /// 云储存平台的上传与删除，使用当前配置的 AK/SK/Bucket；上传失败返回 false，删除失败抛出异常
     /// </summary>
     public class Cloud
     {
@@ -26,19 +26,19 @@ namespace Welterel.Lib
             return run("腾讯云上传", () => new CosClient(server.CLOUD_AK, server.CLOUD_SK).PutObject(server.CLOUD_BUCKET, key, path));
         }
 
-        public static bool delQiniu(string key)
+        public static void delQiniu(string key)
         {
-            return run("七牛云删除", () => new QiniuClient(server.CLOUD_AK, server.CLOUD_SK).Delete(server.CLOUD_BUCKET, key));
+            new QiniuClient(server.CLOUD_AK, server.CLOUD_SK).Delete(server.CLOUD_BUCKET, key);
         }
 
-        public static bool delAliyun(string key)
+        public static void delAliyun(string key)
         {
-            return run("阿里云删除", () => new OssClient(server.CLOUD_AK, server.CLOUD_SK).DeleteObject(server.CLOUD_BUCKET, key));
+            new OssClient(server.CLOUD_AK, server.CLOUD_SK).DeleteObject(server.CLOUD_BUCKET, key);
         }
 
-        public static bool delTencent(string key)
+        public static void delTencent(string key)
         {
-            return run("腾讯云删除", () => new CosClient(server.CLOUD_AK, server.CLOUD_SK).DeleteObject(server.CLOUD_BUCKET, key));
+            new CosClient(server.CLOUD_AK, server.CLOUD_SK).DeleteObject(server.CLOUD_BUCKET, key);
         }
 
         private static bool run(string name, Action action)

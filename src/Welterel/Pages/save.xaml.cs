@@ -226,7 +226,7 @@ namespace Welterel.Pages
                         string r = Lib.Tool.DesDecrypt(HttpResult, Lib.Tool.GetKeyMd5Hash(Lib.Function.keys));
                         Console.WriteLine("解密信息：" + r);
                         JObject infog = (JObject)JsonConvert.DeserializeObject(Lib.Tool.Base64Decode(r));
-                        if (infog["code"].ToString().Equals("0"))
+                        if (infog?["code"]?.ToString() == "0")
                         {
                             MainWindow.form_main.Status_Text(infog["msg"].ToString(), Colors.Red);
                             MainWindow.form_main.Dispatcher.Invoke(new Action(() => {
@@ -234,7 +234,7 @@ namespace Welterel.Pages
                             }));
                             return;
                         }
-                        String surl = infog["url"].ToString();
+                        String surl = infog?["url"]?.ToString() ?? "";
                         if (surl.Equals(""))
                         {
                             Console.WriteLine("获取url失败!");
@@ -414,7 +414,7 @@ namespace Welterel.Pages
                         string r = Lib.Tool.DesDecrypt(HttpResult, Lib.Tool.GetKeyMd5Hash(Lib.Function.keys));
                         Console.WriteLine("解密信息：" + r);
                         JObject infog = (JObject)JsonConvert.DeserializeObject(Lib.Tool.Base64Decode(r));
-                        if (infog["code"].ToString().Equals("0"))
+                        if (infog?["code"]?.ToString() == "0")
                         {
                             MainWindow.form_main.Status_Text(infog["msg"].ToString(), Colors.Red);
                             MainWindow.form_main.Dispatcher.Invoke(new Action(() => {
@@ -422,7 +422,7 @@ namespace Welterel.Pages
                             }));
                             return;
                         }
-                        String surl = infog["url"].ToString();
+                        String surl = infog?["url"]?.ToString() ?? "";
                         if (surl.Equals(""))
                         {
                             Console.WriteLine("获取url失败!");

@@ -142,9 +142,9 @@ namespace Welterel.Pages
                             components = Tool.DesDecrypt(components, Tool.GetKeyMd5Hash(Function.keys));
                             Console.WriteLine("解密信息：" + components);
                             var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
-                            if (infog.Count > 0)
+                            if (infog != null && infog.Count > 0)
                             {
-                                if (infog["url"].ToString() == "")
+                                if (infog["url"] == null || infog["url"].ToString() == "")
                                 {
                                     MainWindow.form_main.ShowBox("获取下载源失败!", iconImage: Panuon.UI.Silver.MessageBoxIcon.Error);
                                     return;
@@ -160,7 +160,7 @@ namespace Welterel.Pages
                                     components = Tool.DesDecrypt(sign, Tool.GetKeyMd5Hash(Function.keys));
                                     Console.WriteLine("解密信息：" + components);
                                     var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
-                                    if (link_info["code"].ToString().Equals("0"))
+                                    if (link_info?["code"]?.ToString() == "0")
                                     {
                                         MainWindow.form_main.Status_Text(link_info["msg"].ToString(), Colors.Red);
                                         MainWindow.form_main.Dispatcher.Invoke(delegate ()
@@ -169,7 +169,7 @@ namespace Welterel.Pages
                                         });
                                         return;
                                     }
-                                    var surl = link_info["url"].ToString();
+                                    var surl = link_info?["url"]?.ToString() ?? "";
                                     if (surl.Equals(""))
                                     {
                                         Console.WriteLine("获取url失败!");
@@ -429,6 +429,7 @@ namespace Welterel.Pages
                     catch (Exception ex)
                     {
                         System.Console.WriteLine("修复服务异常：" + ex.Message);
+                        error = ex.Message;
                     }
                     MainWindow.form_main.Dispatcher.Invoke(delegate()
                     {
@@ -479,9 +480,9 @@ namespace Welterel.Pages
                             components = Tool.DesDecrypt(components, Tool.GetKeyMd5Hash(Function.keys));
                             Console.WriteLine("解密信息：" + components);
                             var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
-                            if (infog.Count > 0)
+                            if (infog != null && infog.Count > 0)
                             {
-                                if (infog["url"].ToString() == "")
+                                if (infog["url"] == null || infog["url"].ToString() == "")
                                 {
                                     MainWindow.form_main.ShowBox("获取下载源失败!", iconImage: Panuon.UI.Silver.MessageBoxIcon.Error);
                                     return;
@@ -497,7 +498,7 @@ namespace Welterel.Pages
                                     components = Tool.DesDecrypt(sign, Tool.GetKeyMd5Hash(Function.keys));
                                     Console.WriteLine("解密信息：" + components);
                                     var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
-                                    if (link_info["code"].ToString().Equals("0"))
+                                    if (link_info?["code"]?.ToString() == "0")
                                     {
                                         MainWindow.form_main.Status_Text(link_info["msg"].ToString(), Colors.Red);
                                         MainWindow.form_main.Dispatcher.Invoke(delegate ()
@@ -506,7 +507,7 @@ namespace Welterel.Pages
                                         });
                                         return;
                                     }
-                                    var surl = link_info["url"].ToString();
+                                    var surl = link_info?["url"]?.ToString() ?? "";
                                     if (surl.Equals(""))
                                     {
                                         Console.WriteLine("获取url失败!");
