@@ -119,8 +119,8 @@ namespace Welterel.Pages
                 MainWindow.form_main.ShowBox("您需要先进行登录!", iconImage: Panuon.UI.Silver.MessageBoxIcon.None);
                 return;
             }
-            Button checkboxs = (Button)sender;
-            var infos = checkboxs.Tag as Data.share_file;
+            Button button = (Button)sender;
+            var infos = button.Tag as Data.share_file;
             if (File.Exists(infos.full))
             {
                 Console.WriteLine("TAGID：" + infos.id);
@@ -133,15 +133,15 @@ namespace Welterel.Pages
                         string us = (int.Parse(Data.User.userid) + 1024).ToString();
                         string url = Data.server.host + "index/create_download?qs=" + Tool.Base64Encode(Tool.Base64Encode(qs)) + "&u=" + Tool.Base64Encode(Tool.Base64Encode(us));
                         Console.WriteLine("url:" + url);
-                        var components = Tool.Get(url);
-                        Console.WriteLine("请求结果：" + components);
-                        if (components != "")
+                        var result = Tool.Get(url);
+                        Console.WriteLine("请求结果：" + result);
+                        if (result != "")
                         {
                             MainWindow.form_main.Status_Text("正在处理反馈...", Colors.Orange);
                             //解密信息
-                            components = Tool.DesDecrypt(components, Tool.GetKeyMd5Hash(Function.keys));
-                            Console.WriteLine("解密信息：" + components);
-                            var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
+                            result = Tool.DesDecrypt(result, Tool.GetKeyMd5Hash(Function.keys));
+                            Console.WriteLine("解密信息：" + result);
+                            var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(result)) as JObject;
                             if (infog != null && infog.Count > 0)
                             {
                                 if (infog["url"] == null || infog["url"].ToString() == "")
@@ -151,15 +151,15 @@ namespace Welterel.Pages
                                 }
                                 MainWindow.form_main.Status_Text("正在创建短链", Colors.Orange);
                                 url = "http://" + infog["url"] + "." + Data.server.route + ":8089/?qs=" + infog["md5"];
-                                Dictionary<string, string> img = new Dictionary<string, string>();
-                                img.Add("url", WebUtility.UrlEncode(url));
-                                img.Add("token", Data.server.token);
-                                var sign = Tool.Post(Data.server.host + "index/createlink", img);
-                                if (sign != "")
+                                Dictionary<string, string> values = new Dictionary<string, string>();
+                                values.Add("url", WebUtility.UrlEncode(url));
+                                values.Add("token", Data.server.token);
+                                var link_result = Tool.Post(Data.server.host + "index/createlink", values);
+                                if (link_result != "")
                                 {
-                                    components = Tool.DesDecrypt(sign, Tool.GetKeyMd5Hash(Function.keys));
-                                    Console.WriteLine("解密信息：" + components);
-                                    var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
+                                    result = Tool.DesDecrypt(link_result, Tool.GetKeyMd5Hash(Function.keys));
+                                    Console.WriteLine("解密信息：" + result);
+                                    var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(result)) as JObject;
                                     if (link_info?["code"]?.ToString() == "0")
                                     {
                                         MainWindow.form_main.Status_Text(link_info["msg"].ToString(), Colors.Red);
@@ -273,16 +273,16 @@ namespace Welterel.Pages
         private void Button_Click_2(object sender, RoutedEventArgs e)
         {
             string path;
-            Button checkboxs = (Button)sender;
-            var infos = checkboxs.Tag as Data.share_file;
+            Button button = (Button)sender;
+            var infos = button.Tag as Data.share_file;
             if (File.Exists(infos.full))
             {
                 path = infos.full;
                 ThreadPool.QueueUserWorkItem(delegate (object o)
                 {
                     Dictionary<string, string> dic = new Dictionary<string, string>();
-                    var qs = (int.Parse(Data.User.userid) + 2000).ToString();
-                    dic.Add("u", Tool.Base64Encode(Tool.Base64Encode(qs)));
+                    var us = (int.Parse(Data.User.userid) + 2000).ToString();
+                    dic.Add("u", Tool.Base64Encode(Tool.Base64Encode(us)));
                     dic.Add("fid", infos.id);
                     var result = Tool.Post(Data.server.host + "index/removeshare", dic);
                     if (result == "ok")
@@ -314,8 +314,8 @@ namespace Welterel.Pages
 
         private void Button_Click_3(object sender, RoutedEventArgs e)
         {
-            Button checkboxs = (Button)sender;
-            var infos = checkboxs.Tag as Data.share_file;
+            Button button = (Button)sender;
+            var infos = button.Tag as Data.share_file;
             if (File.Exists(infos.full))
             {
                 Process.Start("Explorer", "/select," + infos.full);
@@ -457,8 +457,8 @@ namespace Welterel.Pages
                 MainWindow.form_main.ShowBox("您需要先进行登录!", iconImage: Panuon.UI.Silver.MessageBoxIcon.None);
                 return;
             }
-            Button checkboxs = (Button)sender;
-            var infos = checkboxs.Tag as Data.share_file;
+            Button button = (Button)sender;
+            var infos = button.Tag as Data.share_file;
             if (File.Exists(infos.full))
             {
                 Console.WriteLine("TAGID：" + infos.id);
@@ -471,15 +471,15 @@ namespace Welterel.Pages
                         string us = (int.Parse(Data.User.userid) + 1024).ToString();
                         string url = Data.server.host + "index/create_download?qs=" + Tool.Base64Encode(Tool.Base64Encode(qs)) + "&u=" + Tool.Base64Encode(Tool.Base64Encode(us));
                         Console.WriteLine("url:" + url);
-                        var components = Tool.Get(url);
-                        Console.WriteLine("请求结果：" + components);
-                        if (components != "")
+                        var result = Tool.Get(url);
+                        Console.WriteLine("请求结果：" + result);
+                        if (result != "")
                         {
                             MainWindow.form_main.Status_Text("正在处理反馈...", Colors.Orange);
                             //解密信息
-                            components = Tool.DesDecrypt(components, Tool.GetKeyMd5Hash(Function.keys));
-                            Console.WriteLine("解密信息：" + components);
-                            var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
+                            result = Tool.DesDecrypt(result, Tool.GetKeyMd5Hash(Function.keys));
+                            Console.WriteLine("解密信息：" + result);
+                            var infog = JsonConvert.DeserializeObject(Tool.Base64Decode(result)) as JObject;
                             if (infog != null && infog.Count > 0)
                             {
                                 if (infog["url"] == null || infog["url"].ToString() == "")
@@ -489,15 +489,15 @@ namespace Welterel.Pages
                                 }
                                 MainWindow.form_main.Status_Text("正在创建短链", Colors.Orange);
                                 url = "http://" + infog["url"] + "." + Data.server.route + ":8089/?qs=" + infog["md5"];
-                                Dictionary<string, string> img = new Dictionary<string, string>();
-                                img.Add("url", WebUtility.UrlEncode(url));
-                                img.Add("token", Data.server.token);
-                                var sign = Tool.Post(Data.server.host + "index/createlink", img);
-                                if (sign != "")
+                                Dictionary<string, string> values = new Dictionary<string, string>();
+                                values.Add("url", WebUtility.UrlEncode(url));
+                                values.Add("token", Data.server.token);
+                                var link_result = Tool.Post(Data.server.host + "index/createlink", values);
+                                if (link_result != "")
                                 {
-                                    components = Tool.DesDecrypt(sign, Tool.GetKeyMd5Hash(Function.keys));
-                                    Console.WriteLine("解密信息：" + components);
-                                    var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(components)) as JObject;
+                                    result = Tool.DesDecrypt(link_result, Tool.GetKeyMd5Hash(Function.keys));
+                                    Console.WriteLine("解密信息：" + result);
+                                    var link_info = JsonConvert.DeserializeObject(Tool.Base64Decode(result)) as JObject;
                                     if (link_info?["code"]?.ToString() == "0")
                                     {
                                         MainWindow.form_main.Status_Text(link_info["msg"].ToString(), Colors.Red);
@@ -583,16 +583,16 @@ namespace Welterel.Pages
                 MainWindow.form_main.ShowBox("您需要先进行登录!", iconImage: Panuon.UI.Silver.MessageBoxIcon.None);
                 return;
             }
-            Button checkboxs = (Button)sender;
-            var infos = checkboxs.Tag as Data.share_file;
+            Button button = (Button)sender;
+            var infos = button.Tag as Data.share_file;
             if (File.Exists(infos.full))
             {
                 MainWindow.form_main.Dispatcher.Invoke(delegate ()
                 {
-                    var share_link = new add_look(infos);
-                    share_link.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-                    share_link.Owner = MainWindow.form_main;
-                    share_link.ShowDialog();
+                    var add_look = new add_look(infos);
+                    add_look.WindowStartupLocation = WindowStartupLocation.CenterOwner;
+                    add_look.Owner = MainWindow.form_main;
+                    add_look.ShowDialog();
                 });
             }
         }
