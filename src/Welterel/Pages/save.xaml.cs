@@ -122,10 +122,9 @@ namespace Welterel.Pages
                 if (openFile.ShowDialog() == true)
                 {
                     MainWindow.form_main.Status_Text("正在处理...", Colors.Orange);
-                    string[]  sd = openFile.FileNames;
                     bool issend = false;
                     User.uploadfile.Clear();
-                    foreach (var item in sd)
+                    foreach (var item in openFile.FileNames)
                     {
                        
                         if (!User.cloudsharefile.Contains(item))
@@ -153,8 +152,7 @@ namespace Welterel.Pages
         private void DG1_DragEnter(object sender, DragEventArgs e)
         {
             //获取拖进来的文件格式
-            bool ConfigState = e.Data.GetDataPresent(DataFormats.FileDrop);
-            if (ConfigState == true)
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 e.Effects = DragDropEffects.Link;
             }
@@ -306,8 +304,7 @@ namespace Welterel.Pages
 
         private void Null_image_DragEnter(object sender, DragEventArgs e)
         {//获取拖进来的文件格式
-            bool ConfigState = e.Data.GetDataPresent(DataFormats.FileDrop);
-            if (ConfigState == true)
+            if (e.Data.GetDataPresent(DataFormats.FileDrop))
             {
                 e.Effects = DragDropEffects.Link;
             }

@@ -47,9 +47,8 @@ namespace Welterel.Pages
                 {
                     Data.server.is_first = false;
                     MainWindow.form_main.Status_Text("正在处理...", Colors.Orange);
-                    string[] fs = openfile.FileNames;
                     bool ok = false;
-                    foreach (var f in fs)
+                    foreach (var f in openfile.FileNames)
                     {
                         if (!Data.User.sharefile.Contains(f))
                         {
